@@ -1,0 +1,15 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="frmLogin.aspx.cs" Inherits="frmLogin" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <title>Sign In</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        User name: <asp:TextBox ID="txtUserName" runat="server" />
+        Password: <asp:TextBox ID="txtPassword" runat="server" TextMode="Password" />
+        <asp:Button ID="btnLogin" runat="server" Text="Sign In" OnClick="btnLogin_Click" />
+        <asp:Label ID="lblMsg" runat="server" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,81 @@
+using System.Diagnostics;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class ChallanListTests
+{
+    const string List = "MasterForms/frmChallanList.aspx";
+    readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri("http://127.0.0.1:8080/") };
+
+    static string Sql(string sql)
+    {
+        var mysql = Process.Start(new ProcessStartInfo("mysql", "-N challan") { RedirectStandardInput = true, RedirectStandardOutput = true })!;
+        mysql.StandardInput.Write(sql);
+        mysql.StandardInput.Close();
+        string output = mysql.StandardOutput.ReadToEnd();
+        mysql.WaitForExit();
+        return output;
+    }
+
+    async Task<HttpResponseMessage> Post(string url, string page, params string[] fields)
+    {
+        var form = Regex.Matches(page, "name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\"").ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
+        for (int i = 0; i < fields.Length; i += 2)
+            form[fields[i]] = fields[i + 1];
+        return await client.PostAsync(url, new FormUrlEncodedContent(form));
+    }
+
+    async Task<HttpResponseMessage> SignIn(string password) =>
+        await Post("frmLogin.aspx", await client.GetStringAsync("frmLogin.aspx"), "txtUserName", "admin", "txtPassword", password, "btnLogin", "Sign In");
+
+    async Task<string> SignedInList(string challans)
+    {
+        Sql("DELETE FROM tbChallanMaster; INSERT INTO tbChallanMaster (Cust_Challanno) SELECT " + challans);
+        await SignIn("admin");
+        return await client.GetStringAsync(List);
+    }
+
+    async Task<string> PostBack(string page, string argument) =>
+        await (await Post(List, page, "__EVENTTARGET", "gdvChallans", "__EVENTARGUMENT", argument)).Content.ReadAsStringAsync();
+
+    static string[] Challans(string page) => Regex.Matches(page, "<td>(CH\\d+)</td>").Select(m => m.Groups[1].Value).ToArray();
+
+    [Fact]
+    public async Task ListNeedsSignInAndWrongPasswordIsRefused()
+    {
+        Assert.Equal("/frmLogin.aspx", (await client.GetAsync(List)).Headers.Location!.OriginalString);
+        Assert.Contains("Invalid user name or password.", await (await SignIn("wrong")).Content.ReadAsStringAsync());
+        Assert.Equal("/" + List, (await SignIn("admin")).Headers.Location!.OriginalString);
+        Assert.Contains("btnDeleteChallan", await client.GetStringAsync(List));
+    }
+
+    [Fact]
+    public async Task ListShowsChallansOrTheMessage()
+    {
+        Assert.Equal(new[] { "CH1", "CH2" }, Challans(await SignedInList("CONCAT('CH', seq) FROM seq_1_to_2")));
+        Assert.Contains("No challans found.", await SignedInList("1 FROM DUAL WHERE 0"));
+    }
+
+    [Fact]
+    public async Task PagerShowsTheNextPage()
+    {
+        var page2 = await PostBack(await SignedInList("CONCAT('CH', seq) FROM seq_1_to_12"), "Page$2");
+        Assert.Equal(new[] { "CH11", "CH12" }, Challans(page2));
+    }
+
+    [Fact]
+    public async Task SortingOrdersAndSecondClickReverses()
+    {
+        var desc = await PostBack(await SignedInList("CONCAT('CH', seq) FROM seq_1_to_3"), "Sort$Cust_Challanno");
+        Assert.Equal(new[] { "CH3", "CH2", "CH1" }, Challans(desc));
+        Assert.Equal(new[] { "CH1", "CH2", "CH3" }, Challans(await PostBack(desc, "Sort$Cust_Challanno")));
+    }
+
+    [Fact]
+    public async Task RowCheckBoxesCallChildClickWithTheHeaderId()
+    {
+        var list = await SignedInList("CONCAT('CH', seq) FROM seq_1_to_2");
+        var header = Regex.Match(list, "id=\"([^\"]*ChkAll[^\"]*)\"").Groups[1].Value;
+        Assert.Equal(3, list.Split($"ChildClick(this,&#39;{header}&#39;)").Length);
+    }
+}
