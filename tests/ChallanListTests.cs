@@ -78,4 +78,19 @@ public class ChallanListTests
         var header = Regex.Match(list, "id=\"([^\"]*ChkAll[^\"]*)\"").Groups[1].Value;
         Assert.Equal(3, list.Split($"ChildClick(this,&#39;{header}&#39;)").Length);
     }
+
+    [Fact]
+    public async Task DeleteRemovesCheckedChallansWithItemsWitnessesAndAudit()
+    {
+        var list = await SignedInList("CONCAT('CH', seq) FROM seq_1_to_3");
+        Sql("DELETE FROM tbChallanItem; DELETE FROM tbWitness; DELETE FROM tbAuditData;" +
+            "INSERT INTO tbChallanItem (ChallanID) SELECT ChallanID FROM tbChallanMaster WHERE Cust_Challanno <> 'CH2';" +
+            "INSERT INTO tbWitness (ChallanID) SELECT ChallanID FROM tbChallanMaster WHERE Cust_Challanno <> 'CH2';");
+        var checkBoxes = Regex.Matches(list, "name=\"([^\"]*\\$Chk)\"").Select(m => m.Groups[1].Value).ToArray();
+        var page = await (await Post(List, list, checkBoxes[0], "on", checkBoxes[1], "on", "btnDeleteChallan", "Delete")).Content.ReadAsStringAsync();
+        Assert.Contains("alert('Record Deleted Successfully. ')", page);
+        Assert.Equal(new[] { "CH3" }, Challans(page));
+        Assert.Equal("CH3\t1\t1\n", Sql("SELECT Cust_Challanno, (SELECT COUNT(*) FROM tbChallanItem i WHERE i.ChallanID = c.ChallanID), (SELECT COUNT(*) FROM tbWitness) FROM tbChallanMaster c"));
+        Assert.Equal(string.Join(",", Enumerable.Repeat("1tbWitness,1tbChallanItem,1tbChallanMaster", 2)) + "\n", Sql("SELECT GROUP_CONCAT(UserId, Operation ORDER BY AuditID) FROM tbAuditData"));
+    }
 }
