@@ -23,6 +23,14 @@ BEGIN
   SET ResultId = 0;
   IF flag = 2 THEN
     SELECT * FROM tbChallanMaster ORDER BY ChallanID;
+  ELSEIF flag = 1 THEN
+    INSERT INTO tbChallanMaster (ChallanDate, CustID, Cust_Challanno, Cust_ChallanDate, Challan_Description, ReportDeliveryDate, ReceivedBy, Priority)
+      VALUES (ChallanDate, CustID, Cust_Challanno, Cust_ChallanDate, Challan_Description, ReportDeliveryDate, ReceivedBy, Priority);
+  ELSEIF flag = 3 THEN
+    SELECT * FROM tbChallanMaster c WHERE c.ChallanID = ChallanID;
+  ELSEIF flag = 4 THEN
+    UPDATE tbChallanMaster c SET c.ChallanDate = ChallanDate, c.CustID = CustID, c.Cust_Challanno = Cust_Challanno, c.Cust_ChallanDate = Cust_ChallanDate,
+      c.Challan_Description = Challan_Description, c.ReportDeliveryDate = ReportDeliveryDate, c.Priority = Priority WHERE c.ChallanID = ChallanID;
   ELSEIF flag = 5 THEN
     DELETE FROM tbChallanMaster WHERE tbChallanMaster.ChallanID = ChallanID;
     SELECT IF(ROW_COUNT() = 0, 1, 0), ChallanID, 'tbChallanMaster' INTO ResultId, OutParaID, OutParaTable;

@@ -38,6 +38,12 @@ public class ChallanListTests
     async Task<string> PostBack(string page, string argument) =>
         await (await Post(List, page, "__EVENTTARGET", "gdvChallans", "__EVENTARGUMENT", argument)).Content.ReadAsStringAsync();
 
+    async Task<string> SaveChallan(string url, string form, string challanNo)
+    {
+        await Post(url, form, "txtChallanDate", "2026-12-01", "txtCustChallanno", challanNo, "btnSave", "Save");
+        return await client.GetStringAsync(List);
+    }
+
     static string[] Challans(string page) => Regex.Matches(page, "<td>(CH\\d+)</td>").Select(m => m.Groups[1].Value).ToArray();
 
     [Fact]
@@ -92,5 +98,27 @@ public class ChallanListTests
         Assert.Equal(new[] { "CH3" }, Challans(page));
         Assert.Equal("CH3\t1\t1\n", Sql("SELECT Cust_Challanno, (SELECT COUNT(*) FROM tbChallanItem i WHERE i.ChallanID = c.ChallanID), (SELECT COUNT(*) FROM tbWitness) FROM tbChallanMaster c"));
         Assert.Equal(string.Join(",", Enumerable.Repeat("1tbWitness,1tbChallanItem,1tbChallanMaster", 2)) + "\n", Sql("SELECT GROUP_CONCAT(UserId, Operation ORDER BY AuditID) FROM tbAuditData"));
+    }
+
+    [Fact]
+    public async Task ChallanLinkOpensItInTheFormAndSavingChangesIt()
+    {
+        var list = await SignedInList("'CH1'");
+        var link = Regex.Match(list, "__doPostBack\\(&#39;([^&]*lnkbtnChallanName)").Groups[1].Value;
+        var location = (await Post(List, list, "__EVENTTARGET", link)).Headers.Location!.OriginalString;
+        Assert.EndsWith("/frmChallanMaster.aspx?Action=Edit", location);
+        var form = await client.GetStringAsync(location);
+        Assert.Contains("value=\"CH1\"", form);
+        Assert.Equal(new[] { "CH9" }, Challans(await SaveChallan(location, form, "CH9")));
+    }
+
+    [Fact]
+    public async Task AddButtonOpensTheFormAndSavingAddsAChallan()
+    {
+        var list = await SignedInList("'CH1'");
+        Assert.Contains("window.location.href='frmChallanMaster.aspx';", await (await Post(List, list, "btnAddChallan", "Add Challan")).Content.ReadAsStringAsync());
+        const string Form = "MasterForms/frmChallanMaster.aspx";
+        Assert.Equal(new[] { "CH1", "CH2" }, Challans(await SaveChallan(Form, await client.GetStringAsync(Form), "CH2")));
+        Assert.Equal("2026-12-01 00:00:00\t1\n", Sql("SELECT ChallanDate, ReceivedBy FROM tbChallanMaster WHERE Cust_Challanno = 'CH2'"));
     }
 }
