@@ -86,7 +86,7 @@ public class ChallanListTests
     }
 
     [Fact]
-    public async Task DeleteRemovesCheckedChallansWithItemsWitnessesAndAudit()
+    public async Task DeleteRemovesCheckedChallansWithItemsWitnessesAndAuditOrNamesThoseItCannot()
     {
         var list = await SignedInList("CONCAT('CH', seq) FROM seq_1_to_3");
         Sql("DELETE FROM tbChallanItem; DELETE FROM tbWitness; DELETE FROM tbAuditData;" +
@@ -98,6 +98,9 @@ public class ChallanListTests
         Assert.Equal(new[] { "CH3" }, Challans(page));
         Assert.Equal("CH3\t1\t1\n", Sql("SELECT Cust_Challanno, (SELECT COUNT(*) FROM tbChallanItem i WHERE i.ChallanID = c.ChallanID), (SELECT COUNT(*) FROM tbWitness) FROM tbChallanMaster c"));
         Assert.Equal(string.Join(",", Enumerable.Repeat("1tbWitness,1tbChallanItem,1tbChallanMaster", 2)) + "\n", Sql("SELECT GROUP_CONCAT(UserId, Operation ORDER BY AuditID) FROM tbAuditData"));
+        Sql("DELETE FROM tbChallanMaster");
+        var stale = await (await Post(List, page, checkBoxes[0], "on", "btnDeleteChallan", "Delete")).Content.ReadAsStringAsync();
+        Assert.Matches("alert\\('Cannot Delete \\d+ Because It is in used'\\)", stale);
     }
 
     [Fact]
