@@ -20,7 +20,6 @@ CREATE PROCEDURE sp_tbChallanMaster(flag INT, ChallanID INT, ChallanDate DATETIM
   Challan_Description VARCHAR(500), ReportDeliveryDate DATETIME, ReceivedBy INT, ReviewedBy INT, Priority VARCHAR(20),
   OUT ResultId INT, OUT OutParaID VARCHAR(150), OUT OutParaTable VARCHAR(150))
 BEGIN
-  SET ResultId = 0;
   IF flag = 2 THEN
     SELECT * FROM tbChallanMaster ORDER BY ChallanID;
   ELSEIF flag = 1 THEN
