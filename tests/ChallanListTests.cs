@@ -67,6 +67,7 @@ public class ChallanListTests
     {
         var page2 = await PostBack(await SignedInList("CONCAT('CH', seq) FROM seq_1_to_12"), "Page$2");
         Assert.Equal(new[] { "CH11", "CH12" }, Challans(page2));
+        Assert.Equal("CH12", Challans(await PostBack(await PostBack(page2, "Sort$ChallanID"), "Page$1"))[0]);
     }
 
     [Fact]

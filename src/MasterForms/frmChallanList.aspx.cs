@@ -94,7 +94,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
     protected void gdvChallans_PageIndexChanging(object sender, GridViewPageEventArgs e)
     {
         gdvChallans.PageIndex = e.NewPageIndex;
-        BindChallanList("", sortOrder);
+        BindChallanList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
     }
     protected void gdvChallans_RowCommand(object sender, GridViewCommandEventArgs e)
     {
@@ -126,6 +126,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
 
     protected void gdvChallans_Sorting(object sender, GridViewSortEventArgs e)
     {
+        ViewState["sortExp"] = e.SortExpression;
         BindChallanList(e.SortExpression, sortOrder);
     }
     protected void btnDeleteChallan_Click(object sender, EventArgs e)
@@ -247,7 +248,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
 
         strConfirm = "<script language=\"javascript\">alert('" + UserMessage + "'); </script>";
         ScriptManager.RegisterStartupScript(Page, typeof(Page), "UserMessage", strConfirm, false);
-        BindChallanList("",  sortOrder);
+        BindChallanList(Convert.ToString(ViewState["sortExp"]), ViewState["sortOrder"].ToString());
     }
     protected void btnAddChallan_Click(object sender, EventArgs e)
     {
