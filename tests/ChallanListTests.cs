@@ -97,6 +97,10 @@ public class ChallanListTests
         var page = await (await Post(List, list, checkBoxes[0], "on", checkBoxes[1], "on", "btnDeleteChallan", "Delete")).Content.ReadAsStringAsync();
         Assert.Contains("alert('Record Deleted Successfully. ')", page);
         Assert.Equal(new[] { "CH3" }, Challans(page));
+        Sql("RENAME TABLE tbChallanItem TO tbItem");
+        var failed = await (await Post(List, page, checkBoxes[0], "on", "btnDeleteChallan", "Delete")).Content.ReadAsStringAsync();
+        Sql("RENAME TABLE tbItem TO tbChallanItem");
+        Assert.Contains("Cannot Delete", failed);
         Assert.Equal("CH3\t1\t1\n", Sql("SELECT Cust_Challanno, (SELECT COUNT(*) FROM tbChallanItem i WHERE i.ChallanID = c.ChallanID), (SELECT COUNT(*) FROM tbWitness) FROM tbChallanMaster c"));
         Assert.Equal(string.Join(",", Enumerable.Repeat("1tbWitness,1tbChallanItem,1tbChallanMaster", 2)) + "\n", Sql("SELECT GROUP_CONCAT(UserId, Operation ORDER BY AuditID) FROM tbAuditData"));
         Sql("DELETE FROM tbChallanMaster");

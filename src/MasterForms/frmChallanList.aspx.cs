@@ -6,6 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
+using System.Transactions;
 
 public partial class MasterForms_frmChallanList : System.Web.UI.Page
 {
@@ -139,6 +140,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
             if (chk.Checked)
             {
                 id = System.Convert.ToInt32(gdvChallans.DataKeys[row.RowIndex].Value.ToString());
+                using (TransactionScope scope = new TransactionScope())
                 try
                 {
                     dbobj.dbManager.Open();
@@ -225,6 +227,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
                         string strDate = ctDate.ToString("MM/dd/yy hh:mm");
 
                         clsfunc.Insert_AuditData(Convert.ToInt32(Session["UserId"]), strDate, Convert.ToInt32(clsFunction.eActionCategory.ViewChallan), newChallanID, stroperation, Convert.ToInt32(clsFunction.eActionComment.ViewChallan_Deleted), "Received");
+                        scope.Complete();
                     }
                     else
                     {
@@ -236,6 +239,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
                 }
                 catch (Exception)
                 {
+                    undelrecord += (undelrecord == "" ? "" : ",") + ((LinkButton)row.FindControl("lnkbtnChallanName")).Text;
                 }
             }
         }
