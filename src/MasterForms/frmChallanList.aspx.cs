@@ -100,7 +100,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
     protected void gdvChallans_RowCommand(object sender, GridViewCommandEventArgs e)
     {
 
-        if (e.CommandName.ToString().Trim() == "Edit")
+        if (e.CommandName.Trim() == "Edit")
         {
             Session["ChallanID"] = e.CommandArgument.ToString().Trim();
             GridViewRow selectedRow = (GridViewRow)((Control)e.CommandSource).NamingContainer;
@@ -139,7 +139,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
             chk = (CheckBox)row.FindControl("Chk");
             if (chk.Checked)
             {
-                id = System.Convert.ToInt32(gdvChallans.DataKeys[row.RowIndex].Value.ToString());
+                id = Convert.ToInt32(gdvChallans.DataKeys[row.RowIndex].Value.ToString());
                 using (TransactionScope scope = new TransactionScope())
                 try
                 {
@@ -155,7 +155,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
                     dbobj.dbManager.ExecuteNonQuery(CommandType.StoredProcedure, "sp_tbWitness");
                     if (dbobj.dbManager.Parameters[4].Value.ToString().Trim() == "0")
                     {
-                        if (Convert.ToString(dbobj.dbManager.Parameters[6].Value.ToString().Trim()) != "")
+                        if (dbobj.dbManager.Parameters[6].Value.ToString().Trim() != "")
                         {
                             stroperation = dbobj.dbManager.Parameters[6].Value.ToString().Trim();
                         }
@@ -182,7 +182,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
                     dbobj.dbManager.ExecuteNonQuery(CommandType.StoredProcedure, "sp_tbChallanItem");
                     if (dbobj.dbManager.Parameters[7].Value.ToString().Trim() == "0")
                     {
-                        if (Convert.ToString(dbobj.dbManager.Parameters[9].Value.ToString().Trim()) != "")
+                        if (dbobj.dbManager.Parameters[9].Value.ToString().Trim() != "")
                         {
                             stroperation = dbobj.dbManager.Parameters[9].Value.ToString().Trim();
                         }
@@ -213,11 +213,11 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
                     dbobj.dbManager.ExecuteNonQuery(CommandType.StoredProcedure, "sp_tbChallanMaster");
                     if (dbobj.dbManager.Parameters[11].Value.ToString().Trim() == "0")
                     {
-                        if (Convert.ToString(dbobj.dbManager.Parameters[12].Value.ToString().Trim()) != "")
+                        if (dbobj.dbManager.Parameters[12].Value.ToString().Trim() != "")
                         {
-                            newChallanID = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[12].Value.ToString().Trim()));
+                            newChallanID = Convert.ToInt32(dbobj.dbManager.Parameters[12].Value.ToString().Trim());
                         }
-                        if (Convert.ToString(dbobj.dbManager.Parameters[13].Value.ToString().Trim()) != "")
+                        if (dbobj.dbManager.Parameters[13].Value.ToString().Trim() != "")
                         {
                             stroperation = dbobj.dbManager.Parameters[13].Value.ToString().Trim();
                         }
