@@ -48,7 +48,6 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
     {
         this.gdvChallans.DataSource = null;
         this.gdvChallans.DataBind();
-        DataSet dschallan = new DataSet();
         dbobj.dbManager.Open();
         dbobj.dbManager.CreateParameters(14);
         dbobj.dbManager.AddParameters(0, "@flag", 2, "Input", 0);
@@ -65,15 +64,14 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
         dbobj.dbManager.AddParameters(11, "@ResultId", 0, "Output", 0);
         dbobj.dbManager.AddParameters(12, "@OutParaID", "inoutparam", "Output", 150);
         dbobj.dbManager.AddParameters(13, "@OutParaTable", "inoutparam", "Output", 150);
-        dschallan = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbChallanMaster");
+        DataSet dschallan = dbobj.dbManager.ExecuteDataSet(CommandType.StoredProcedure, "sp_tbChallanMaster");
 
         if (dschallan.Tables.Count != 0)
         {
             if (dschallan.Tables[0].Rows.Count != 0)
             {
 
-                DataView dvSource = new DataView();
-                dvSource = dschallan.Tables[0].DefaultView;
+                DataView dvSource = dschallan.Tables[0].DefaultView;
                 if (sortExp != string.Empty)
                 {
                     dvSource.Sort = string.Format("{0} {1}", sortExp, sortDir);
@@ -103,8 +101,6 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
         if (e.CommandName.Trim() == "Edit")
         {
             Session["ChallanID"] = e.CommandArgument.ToString().Trim();
-            GridViewRow selectedRow = (GridViewRow)((Control)e.CommandSource).NamingContainer;
-            int selectedRowIndex = selectedRow.RowIndex;
             Response.Redirect("frmChallanMaster.aspx?Action=Edit");
 
         }
