@@ -11,7 +11,7 @@ using System.Transactions;
 public partial class MasterForms_frmChallanList : System.Web.UI.Page
 {
     AccessDB dbobj = new AccessDB();
-    private int newChallanID;
+    private int deletedChallanID;
     string stroperation = "";
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -211,7 +211,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
                     {
                         if (dbobj.dbManager.Parameters[12].Value.ToString().Trim() != "")
                         {
-                            newChallanID = Convert.ToInt32(dbobj.dbManager.Parameters[12].Value.ToString().Trim());
+                            deletedChallanID = Convert.ToInt32(dbobj.dbManager.Parameters[12].Value.ToString().Trim());
                         }
                         if (dbobj.dbManager.Parameters[13].Value.ToString().Trim() != "")
                         {
@@ -222,7 +222,7 @@ public partial class MasterForms_frmChallanList : System.Web.UI.Page
                         DateTime ctDate = DateTime.Now;
                         string strDate = ctDate.ToString("MM/dd/yy hh:mm");
 
-                        clsfunc.Insert_AuditData(Convert.ToInt32(Session["UserId"]), strDate, Convert.ToInt32(clsFunction.eActionCategory.ViewChallan), newChallanID, stroperation, Convert.ToInt32(clsFunction.eActionComment.ViewChallan_Deleted), "Received");
+                        clsfunc.Insert_AuditData(Convert.ToInt32(Session["UserId"]), strDate, Convert.ToInt32(clsFunction.eActionCategory.ViewChallan), deletedChallanID, stroperation, Convert.ToInt32(clsFunction.eActionComment.ViewChallan_Deleted), "Received");
                         scope.Complete();
                     }
                     else
